@@ -1,0 +1,44 @@
+// Stand-in for the Kactus application server: hosts IGatewayWcfService on net.tcp so that the adapter can run.
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.ServiceModel.Description;
+using System.Threading;
+using KactusGateway.ServiceReference;
+
+namespace KactusServer
+{
+    public class Program
+    {
+        public static void Main(string[] args)
+        {
+            string port = args.Length > 0 ? args[0] : "8090";
+            ServiceHost host = new ServiceHost(typeof(KactusService));
+            ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IGatewayWcfService), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/IGatewayWcfService");
+            foreach (OperationDescription operation in endpoint.Contract.Operations)
+            {
+                // Mono ignores [ServiceKnownType(typeof(object[]))] on synchronous operations.
+                operation.Behaviors.Remove<DataContractSerializerOperationBehavior>();
+                operation.Behaviors.Add(new ObjectArraySerializerBehavior(operation));
+            }
+            host.Open();
+            Console.WriteLine("KactusServer listening on " + endpoint.Address);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    public class ObjectArraySerializerBehavior : DataContractSerializerOperationBehavior
+    {
+        public ObjectArraySerializerBehavior(OperationDescription operation) : base(operation)
+        {
+        }
+
+        public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
+        {
+            List<Type> types = new List<Type>(knownTypes);
+            types.Add(typeof(object[]));
+            return new DataContractSerializer(type, name, ns, types);
+        }
+    }
+}
