@@ -1,9 +1,12 @@
 // Stand-in for the Kactus application server: hosts IGatewayWcfService on net.tcp so that the adapter can run.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using System.Threading;
 using KactusGateway.ServiceReference;
 
@@ -22,6 +25,7 @@ namespace KactusServer
                 operation.Behaviors.Remove<DataContractSerializerOperationBehavior>();
                 operation.Behaviors.Add(new ObjectArraySerializerBehavior(operation));
             }
+            host.Description.Behaviors.Add(new FaultReplyBehavior());
             host.Open();
             Console.WriteLine("KactusServer listening on " + endpoint.Address);
             Thread.Sleep(Timeout.Infinite);
@@ -39,6 +43,37 @@ namespace KactusServer
             List<Type> types = new List<Type>(knownTypes);
             types.Add(typeof(object[]));
             return new DataContractSerializer(type, name, ns, types);
+        }
+    }
+
+    // Mono's own fault reply has no fault code nor RelatesTo, and the WCF client drops it: this one reaches the client.
+    public class FaultReplyBehavior : IServiceBehavior, IErrorHandler
+    {
+        public void ApplyDispatchBehavior(ServiceDescription description, ServiceHostBase host)
+        {
+            foreach (ChannelDispatcher dispatcher in host.ChannelDispatchers)
+            {
+                dispatcher.ErrorHandlers.Add(this);
+            }
+        }
+
+        public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+        {
+            fault = Message.CreateMessage(version, new FaultCode("Sender"), error.Message, null);
+            fault.Headers.RelatesTo = OperationContext.Current.IncomingMessageHeaders.MessageId;
+        }
+
+        public bool HandleError(Exception error)
+        {
+            return true;
+        }
+
+        public void AddBindingParameters(ServiceDescription description, ServiceHostBase host, Collection<ServiceEndpoint> endpoints, BindingParameterCollection parameters)
+        {
+        }
+
+        public void Validate(ServiceDescription description, ServiceHostBase host)
+        {
         }
     }
 }
