@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using KactusGateway.Midas;
 using Xunit;
 
@@ -151,6 +153,33 @@ namespace KactusGateway.Tests
             Assert.Equal(DBNull.Value, first.AS_ApplyUpdates("Reinicio", new object[] { new object[] { 1 } }, 0, out errorCount, ref ownerData));
             Assert.Equal(0, second.EjecutarSQL(new object[] { "SELECT 2" }, out dataOut, out error));
             Assert.Equal("SELECT 2", ((object[])dataOut)[0]);
+        }
+
+        [Fact]
+        public void ATimedOutApplyUpdatesOrEjecutarSQLIsNotSentAgain()
+        {
+            AppServerComAdapter first = this.Login("ana");
+            AppServerComAdapter second = this.Login("luis");
+            foreach (AppServerComAdapter adapter in new[] { first, second })
+            {
+                object channel = typeof(AppServerComAdapter).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adapter);
+                ((IContextChannel)channel).OperationTimeout = TimeSpan.FromSeconds(1);
+            }
+            this.server.Pause();
+            try
+            {
+                object dataOut, ownerData = null;
+                string error;
+                int errorCount;
+                COMException ex = Assert.Throws<COMException>(() => first.AS_ApplyUpdates("Lenta", new object[] { new object[] { 1 } }, 0, out errorCount, ref ownerData));
+                Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+                ex = Assert.Throws<COMException>(() => second.EjecutarSQL(new object[] { "INSERT" }, out dataOut, out error));
+                Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+            }
+            finally
+            {
+                this.server.Resume();
+            }
         }
     }
 }

@@ -41,6 +41,17 @@ namespace KactusGateway.Tests
             this.server.WaitForExit();
         }
 
+        // Holds the server still, as a busy one that answers late.
+        public void Pause()
+        {
+            Process.Start("kill", "-STOP " + this.server.Id).WaitForExit();
+        }
+
+        public void Resume()
+        {
+            Process.Start("kill", "-CONT " + this.server.Id).WaitForExit();
+        }
+
         public void Dispose()
         {
             this.Stop();

@@ -55,16 +55,7 @@ namespace KactusGateway
             }
             catch (System.TimeoutException ex3)
             {
-                this.InicializaServer();
-                object X = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (X == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return X;
-                }
+                throw new System.Runtime.InteropServices.COMException(ex3.GetType().FullName + this.Message);
             }
             catch (Exception ex)
             {
@@ -489,12 +480,7 @@ namespace KactusGateway
             }
             catch (System.TimeoutException ex)
             {
-                this.InicializaServer();
-                object[] pDataINArray = (object[])pDataIN;
-                object[] dataOUT;
-                int result = this.com.EjecutarSQL(pDataINArray, out dataOUT, out pStError);
-                pDataOUT = dataOUT;
-                return result;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + this.Message);
             }
             catch (Exception ex)
             {
