@@ -178,7 +178,9 @@ namespace KactusGateway.Tests
             }
             finally
             {
-                this.server.Resume();
+                // Mono's listener holds the next connection for a minute after a call whose client has gone: start it afresh.
+                this.server.Stop();
+                this.server.Start();
             }
         }
     }

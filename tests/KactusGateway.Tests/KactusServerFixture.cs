@@ -47,11 +47,6 @@ namespace KactusGateway.Tests
             Process.Start("kill", "-STOP " + this.server.Id).WaitForExit();
         }
 
-        public void Resume()
-        {
-            Process.Start("kill", "-CONT " + this.server.Id).WaitForExit();
-        }
-
         public void Dispose()
         {
             this.Stop();
