@@ -1,7 +1,4 @@
-using System;
-using System.ServiceModel;
 using System.Runtime.InteropServices;
-using KactusGateway.Midas;
 
 namespace KactusGateway.Midas
 {
