@@ -40,7 +40,7 @@ namespace KactusGateway
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException ex2)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 object X = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -92,14 +92,14 @@ namespace KactusGateway
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException ex2)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 object V = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
                 Params = "";
                 return V;
             }
-            catch (System.TimeoutException ex3)
+            catch (System.TimeoutException)
             {
                 this.InicializaServer();
                 object V = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
@@ -131,7 +131,7 @@ namespace KactusGateway
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException ex2)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_DataRequest(ProviderName, object_Data);
@@ -156,7 +156,7 @@ namespace KactusGateway
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException ex2)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_GetProviderNames();
@@ -180,7 +180,7 @@ namespace KactusGateway
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException ex2)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -204,7 +204,7 @@ namespace KactusGateway
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException ex2)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -469,7 +469,7 @@ namespace KactusGateway
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (CommunicationException ex2)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 object[] pDataINArray = (object[])pDataIN;
