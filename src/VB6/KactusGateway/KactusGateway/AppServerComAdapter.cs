@@ -26,14 +26,14 @@ namespace KactusGateway
         {
             try
             {
-                object X = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (X == null)
+                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return System.DBNull.Value;
                 }
                 else
                 {
-                    return X;
+                    return result;
                 }
             }
             catch (FaultException ex)
@@ -43,14 +43,14 @@ namespace KactusGateway
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object X = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (X == null)
+                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return System.DBNull.Value;
                 }
                 else
                 {
-                    return X;
+                    return result;
                 }
             }
             catch (System.TimeoutException ex3)
@@ -84,9 +84,9 @@ namespace KactusGateway
 
             try
             {
-                object V = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
                 Params = "";
-                return V;
+                return result;
             }
             catch (FaultException ex)
             {
@@ -95,16 +95,16 @@ namespace KactusGateway
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object V = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
                 Params = "";
-                return V;
+                return result;
             }
             catch (System.TimeoutException)
             {
                 this.InicializaServer();
-                object V = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref object_Params, ref OwnerData);
                 Params = "";
-                return V;
+                return result;
             }
             catch (Exception ex)
             {
