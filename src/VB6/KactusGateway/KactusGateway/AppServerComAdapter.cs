@@ -17,8 +17,8 @@ namespace KactusGateway
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_port;
 
         #region IAppServer Members
 
@@ -252,7 +252,7 @@ namespace KactusGateway
         }
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_server, this.g_port);
             int resultado = this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror);
             if (resultado == 1)
             {
@@ -261,8 +261,8 @@ namespace KactusGateway
         }
         public void Set_Appserver(string valueA, string valueB)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_server = valueA;
+            this.g_port = valueB;
             this.com = new KactusDiscovery.ServiceWrapper<KactusGateway.ServiceReference.IGatewayWcfService>(valueA, valueB).Channel;
         }
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
